@@ -941,6 +941,7 @@ public class GUIController : SingletonBehaviour<GUIController> {
 
 	public void ResumeFromContinue(){
 		VehicleManager.instance.currentVehicle.ResumeFromContinue();
+		VehicleManager.instance.currentVehicle.RespawnAfterContinue();
         // timeScale is restored here because the continue flow may have stopped game time.
         Time.timeScale = 1;
         panelContinue.SetActive(false);

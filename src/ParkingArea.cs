@@ -93,6 +93,8 @@ public class ParkingArea : SingletonBehaviour<ParkingArea> {
 				break;
 			}
 		}
+		parkingAreaCenter = targetGroup.transform;
+		minimap.UpdateParkingAreaPosition(areaPosition);
 
 		//--- chpnts
 		checkpoints.Clear();
@@ -127,6 +129,7 @@ public class ParkingArea : SingletonBehaviour<ParkingArea> {
 		if(checkpoints[checkpointIdx] == checkpoint){
 			minimap.HideCheckpoint(checkpointIdx);
 			checkpointIdx ++;
+			checkPointsCount = checkpointIdx;
 			// After the last checkpoint the index equals Count and parking opens;
 			// CurrentCheckpoint would throw in this state.
 			if(checkpointIdx == checkpoints.Count){
@@ -162,6 +165,7 @@ public class ParkingArea : SingletonBehaviour<ParkingArea> {
 		targetGroup.projector.SetActive(false);
 		checkpoints[checkpointIdx].Find("Idle").gameObject.SetActive(true);
 		minimap.HideParkingArea();
+		checkPointsCount = checkpointIdx;
 	}
 
 
@@ -174,6 +178,26 @@ public class ParkingArea : SingletonBehaviour<ParkingArea> {
 	void Update(){
 		if(vehicle == null) {
 			return;
+		}
+		if(!canPark || gameEnd || parkingAreaType == ParkingAreaTypes.passThrough) {
+			return;
+		}
+		if(parkingAreaType == ParkingAreaTypes.collider) {
+			gameEnd = playerInParkingArea && vehicle.MostlyStopped();
+		} else {
+			// Full accuracy within minPosition of the centre and minAngle of its forward, none from
+			// maxPosition and maxAngle on; the total is their mean.
+			carPosition = new Vector3(vehicle.transform.position.x, 0f, vehicle.transform.position.z);
+			distance = Vector3.Distance(carPosition, areaPosition);
+			angle = Vector3.Angle(vehicle.transform.forward, parkingAreaCenter.forward);
+			distanceAcc = (int)(100 * (1 - Mathf.InverseLerp(minPosition, maxPosition, distance)));
+			angleAcc = (int)(100 * (1 - Mathf.InverseLerp(minAngle, maxAngle, angle)));
+			totalAcc = (distanceAcc + angleAcc) / 2;
+			SingletonBehaviour<GUIController>.instance.UpdateProgressBar(totalAcc, vehicle.speed, !vehicle.MostlyStopped());
+			gameEnd = totalAcc >= winningAcc && vehicle.MostlyStopped();
+		}
+		if(gameEnd) {
+			SingletonBehaviour<GameManager>.instance.GameOver(true);
 		}
 	}
 

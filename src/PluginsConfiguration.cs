@@ -75,8 +75,7 @@ public class PluginsConfiguration
         {ShopItems.unlimitedProtection, "Do you want to purchase UNLIMITED CRASH PROTECTON?"}
     };
 	/// <summary>
-	/// The Android ids carry no suffix. There are no entries for unlockCar and unlimitedProtection,
-	/// so indexing with those keys throws KeyNotFoundException.
+	/// The Android ids carry no suffix.
 	/// </summary>
 	public static readonly Dictionary<ShopItems, string> shopProductsAndroid = new Dictionary<ShopItems, string>()
 	{
@@ -86,7 +85,9 @@ public class PluginsConfiguration
         {ShopItems.modeAll, "mode_all"},
         {ShopItems.removeAds, "removeAds"},
 		{ShopItems.protection, "protection"},
-		{ShopItems.unlockLevel, "unlock_level"}
+		{ShopItems.unlockLevel, "unlock_level"},
+		{ShopItems.unlockCar, "unlock_car"},
+		{ShopItems.unlimitedProtection, "unlimited_protection"}
 	};
     public static readonly string flurryIOSKey = "YOUR_FLURRY_IOS_KEY"; 	
 	public static readonly string flurryAndroidKey = "YOUR_FLURRY_ANDROID_KEY";

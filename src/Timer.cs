@@ -40,6 +40,7 @@ public class Timer : SingletonBehaviour<Timer>
 		// Reset runs at every game start and once here, so stars and time are restored before the
 		// first frame.
 		GameManager.OnGameStart += new Action (this.Reset);
+		GameManager.OnGameEnd += new Action<bool> (this.OnGameEnd);
 		SingletonBehaviour<GUIController>.instance.timer = this;
 		this.Reset ();
 	}

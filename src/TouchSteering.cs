@@ -73,6 +73,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 	Vector2 motorOffset;
 	Vector2 joystickCenterOffset;
 	Vector2 joystickFingerOffset;
+	public float joystickRange = 0.15f;
 	Vector2 upButtonOffset;
 	Vector2 downButtonOffset;
 	/// <summary>
@@ -174,6 +175,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 		GameManager.OnResume += Enable;
 		GameManager.OnResumeFromContinue += Reset;
 		GameManager.OnResumeFromContinue += Enable;
+		GameManager.OnGameEnd += Disable;
 		
 		// UpdateGasBrakeButtons returns early until this is set, because the HUD elements don't
 		// exist before this point.
@@ -414,6 +416,8 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 		}
 		
 		
+		bool flying = SingletonBehaviour<VehicleManager>.instance.vehicleType == VehicleManager.VehicleTypes.choppers || SingletonBehaviour<VehicleManager>.instance.vehicleType == VehicleManager.VehicleTypes.planes;
+		
 		// Check all touches
 		foreach (Touch touch in Input.touches) 
 		{
@@ -427,6 +431,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 					// integer division gives 2 + 2 = 4 per second.
 					gasValue = Mathf.Lerp(lastGasValue,1.0f,Time.deltaTime * (2 + (GameManager.instance.settings.sensitivity / 2)));
 					lastGasValue = gasValue;
+					motorValue = Mathf.Clamp(motorValue + Time.deltaTime, -1.0f, 1.0f);
 					// Pressing one pedal zeroes the other's ease-in, so switching pedals starts
 					// again from 0.
 					lastBrakeValue = 0.0f;
@@ -435,6 +440,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 				}else if(hit.transform.tag == "breakPedal"){
 					breakValue = Mathf.Lerp(lastBrakeValue,1.0f,Time.deltaTime * (2 + (GameManager.instance.settings.sensitivity / 2)));
 					lastBrakeValue = breakValue;
+					motorValue = Mathf.Clamp(motorValue - Time.deltaTime, -1.0f, 1.0f);
 					lastGasValue = 0.0f;
 					continue;
 				}else if(buttonSteering){
@@ -450,7 +456,26 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 				}
 			}
 			
-			if(wheelSteering){
+			if(flying){
+				// Joystick: the heading follows the finger's offset from where it came down, full
+				// at joystickRange of the screen.
+				tmpPosition = new Vector2(touch.position.x / guiCamera.pixelWidth, touch.position.y / guiCamera.pixelHeight);
+				if(touch.phase == TouchPhase.Began && activeTouch == -1 && (rightHanded ? tmpPosition.x < 0.6f : tmpPosition.x > 0.4f) && tmpPosition.y < 0.6f){
+					activeTouch = touch.fingerId;
+					steering = true;
+					joystickCenterOffset = tmpPosition;
+				}
+				if(touch.fingerId == activeTouch){
+					joystickFingerOffset = tmpPosition - joystickCenterOffset;
+					headingPointOffset.x = Mathf.Clamp(joystickFingerOffset.x / joystickRange, -1.0f, 1.0f);
+					headingPointOffset.y = Mathf.Clamp(joystickFingerOffset.y / joystickRange, -1.0f, 1.0f);
+					if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled){
+						activeTouch = -1;
+						steering = false;
+						headingPointOffset = Vector3.zero;
+					}
+				}
+			}else if(wheelSteering){
 				tmpPosition = touch.position;
 				tmpPosition.x = tmpPosition.x / guiCamera.pixelWidth;
 				tmpPosition.y = tmpPosition.y / guiCamera.pixelHeight;
@@ -507,7 +532,8 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 		
 		
 		
-		if(wheelSteering){
+		if(flying){
+		} else if(wheelSteering){
 			if(InSteeringRange(relativePosition))
 			{
 				
@@ -658,7 +684,14 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 	}
 	
 	
+	/// <summary>
+	/// Brings the touch motor control to the current plane's throttle, the inverse of PlaneControl's
+	/// mapping from motorValue to throttle.
+	/// </summary>
 	public void SetMotorPositionToPlane(){
+		PlaneControl plane = SingletonBehaviour<VehicleManager>.instance.currentVehicle.GetComponent<PlaneControl>();
+		float middle = (plane.minThrotle + plane.maxThrotle) / 2;
+		motorValue = (plane.throtle - middle) / (middle - plane.minThrotle);
 	}
 	
 	public Vector3 headingPointOffset = Vector3.zero;
