@@ -253,6 +253,10 @@ public class GUIController : SingletonBehaviour<GUIController> {
     /// The parking game acc.
     /// </summary>
     public UILabel parkingSpeedLabel, parkingEngineWarning, parkingAcc;
+    /// <summary>
+    /// The sprites that show the steering sensitivity.
+    /// </summary>
+    public UISprite[] sensitivityGrid;
 
     /// <summary>
     /// Only the first instance survives across scene loads; a later copy destroys itself so events
@@ -1002,7 +1006,13 @@ public class GUIController : SingletonBehaviour<GUIController> {
 		}
 	}
 
+	/// <summary>
+	/// Lights the first sensitivity sprites of the grid, one per step.
+	/// </summary>
 	void UpdateSensitivityGrid(){
+		for(int i = 0; i < sensitivityGrid.Length; i++){
+			sensitivityGrid[i].enabled = i < GameManager.instance.settings.sensitivity;
+		}
     }
 
     /// <summary>

@@ -79,6 +79,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type) { return Engine.AddComponent(this, type, true); }
 		public T GetComponent<T>() { return transform.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return transform.GetComponent(type); }
+		public T[] GetComponents<T>() { return transform.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
 		public void SendMessage(string method, object arg = null) { Engine.SendMessage(this, method, arg); }
@@ -107,9 +108,10 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return go.components.OfType<T>().FirstOrDefault(c => !((Object)(object)c).destroyed); }
 		public Component GetComponent(Type type) { return go.components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
+		public T[] GetComponents<T>() { return go.components.OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>() {
-			return Engine.Subtree(go).Where(g => g == go || g.activeInHierarchy || !go.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+			return Engine.Subtree(go).Where(g => g == go || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
 		}
 		public T GetComponentInParent<T>() where T : Component {
 			for (Transform t = transform; t != null; t = t.parent) {
