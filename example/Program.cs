@@ -15,35 +15,47 @@ public static class Program
 	}
 
 	public static void Run(string[] args, TextReader input) {
+		if (!Start(args)) return;
+		string line;
+		while (!Engine.quit && (line = input.ReadLine()) != null) {
+			line = line.Trim();
+			if (line == "" || line.StartsWith("#")) continue;
+			Console.WriteLine("> " + line);
+			if (!Command(line)) break;
+		}
+		if (Engine.quit) Console.WriteLine("[application] quit");
+	}
+
+	/// <summary>Builds the scenes of the vehicle type in args[0] and runs the splash until the menu shows.</summary>
+	public static bool Start(string[] args) {
 		VehicleManager.VehicleTypes type;
 		if (!Enum.TryParse(args.Length > 0 ? args[0] : "cars", out type)) {
 			Console.WriteLine("usage: cars | choppers | planes");
-			return;
+			return false;
 		}
 		Scenes.Register(type);
 		Engine.LoadScene(0);
 		Console.WriteLine("[splash] loading");
 		Frames(60);
 		Console.WriteLine("ready: type a command (tap, press, release, touch, lift, tilt, back, yes, no, wait, look, quit)");
-		string line;
-		while (!Engine.quit && (line = input.ReadLine()) != null) {
-			line = line.Trim();
-			if (line == "" || line.StartsWith("#")) continue;
-			Console.WriteLine("> " + line);
-			try {
-				if (!Command(line)) break;
-			} catch (Exception e) {
-				Console.WriteLine("error: " + (e.InnerException ?? e).Message);
-			}
+		return true;
+	}
+
+	/// <summary>Carries out one typed command; false for quit.</summary>
+	public static bool Command(string line) {
+		try {
+			return Execute(line);
+		} catch (Exception e) {
+			Console.WriteLine("error: " + (e.InnerException ?? e).Message);
+			return true;
 		}
-		if (Engine.quit) Console.WriteLine("[application] quit");
 	}
 
 	static void Frames(int count) {
 		for (int i = 0; i < count && !Engine.quit; i++) Engine.Step();
 	}
 
-	static bool Command(string line) {
+	static bool Execute(string line) {
 		string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		string rest = line.Substring(words[0].Length).Trim();
 		switch (words[0]) {
