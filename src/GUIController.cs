@@ -543,7 +543,7 @@ public class GUIController : SingletonBehaviour<GUIController> {
                 multiplayerGame = false;
             }
             else {
-                EnterChooseMode();
+                EnterChooseRide();
             }
         }
     }
