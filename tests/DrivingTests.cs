@@ -15,6 +15,7 @@ public class DrivingTests
 			float heading = Car.transform.eulerAngles.y;
 			Assert.InRange(heading, 3, 90);
 			player.Do("lift 3", "lift 1", "touch 2 BrakePedal", "wait 5");
+			Assert.NotEmpty(Object.FindObjectOfType<Skidmarks>().GetComponent<MeshFilter>().mesh.vertices);
 			Assert.Equal("R", Car.getGear());
 			Assert.True(Vector3.Dot(Car.rigidbody.velocity, Car.transform.forward) < -0.5f);
 		}
