@@ -147,8 +147,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.owner == this); }
 		public void Invoke(string method, float time) { Engine.invokes.Add(new Engine.Pending { owner = this, method = method, time = Time.time + time }); }
-		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public enum Space { World, Self }
@@ -221,7 +219,6 @@ namespace UnityEngine
 		}
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-		public void LookAt(Transform target) { LookAt(target.position); }
 	}
 
 	public class Coroutine
@@ -553,7 +550,6 @@ namespace UnityEngine
 		public static Dictionary<string, float> axes = new Dictionary<string, float>();
 		public static Vector3 acceleration;
 		public static Touch[] touches { get { return fingers.ToArray(); } }
-		public static int touchCount { get { return fingers.Count; } }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
 
@@ -612,10 +608,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, value.Replace("\n", " ")); }
 		public static int GetInt(string key, int defaultValue = 0) { int v; return int.TryParse(Get(key), out v) ? v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0) {
-			float v;
-			return float.TryParse(Get(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : defaultValue;
-		}
 		public static string GetString(string key, string defaultValue = "") { return Get(key) ?? defaultValue; }
 		/// <summary>Forgets the loaded values so that the file is read again, as at a new start.</summary>
 		public static void Reload() { values = null; }

@@ -23,7 +23,6 @@ namespace UnityEngine
 		public void AddForce(Vector3 f) { force += f; }
 		public void AddRelativeForce(Vector3 f) { force += transform.TransformDirection(f); }
 		public void AddRelativeForce(float x, float y, float z) { AddRelativeForce(new Vector3(x, y, z)); }
-		public void AddTorque(Vector3 t) { torque += t; }
 		public void AddRelativeTorque(Vector3 t) { torque += transform.TransformDirection(t); }
 		public void AddRelativeTorque(float x, float y, float z) { AddRelativeTorque(new Vector3(x, y, z)); }
 		public void AddForceAtPosition(Vector3 f, Vector3 point) {
