@@ -41,7 +41,6 @@ public class CamSmoothFollow : MonoBehaviour {
 	}
 
 	void OnGameStart() {
-		gameOverCamera = false;
 		ResetCameraPosition();
 	}
 
@@ -53,12 +52,13 @@ public class CamSmoothFollow : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Places the camera behind the target at once, without smoothing.
+	/// Places the camera behind the target at once, without smoothing, and follows it again.
 	/// </summary>
 	public void ResetCameraPosition() {
 		if(target == null) {
 			return;
 		}
+		gameOverCamera = false;
 		currentRotationAngle = target.eulerAngles.y;
 		currentHeight = target.position.y + height;
 		Follow(1);

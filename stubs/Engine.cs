@@ -365,7 +365,8 @@ namespace UnityEngine
 			try {
 				m.Invoke(c, m.GetParameters().Length == 1 ? new object[] { arg } : null);
 			} catch (TargetInvocationException e) {
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+				// As in the engine, a script's exception is logged and the other scripts go on.
+				Debug.Log("error: " + e.InnerException.GetType().Name + " in " + c.GetType().Name + "." + method + ": " + e.InnerException.Message);
 			}
 			return true;
 		}

@@ -37,14 +37,20 @@ public sealed class Player : IDisposable
 		Assert.True(Program.Start(new[] { type }));
 	}
 
+	public string Printed { get { return output.ToString(); } }
+
 	/// <summary>Types the commands and returns what the program printed meanwhile.</summary>
 	public string Do(params string[] commands) {
-		output.GetStringBuilder().Clear();
+		int start = output.GetStringBuilder().Length;
 		foreach (string c in commands) Program.Command(c);
-		return output.ToString();
+		return output.ToString().Substring(start);
 	}
 
-	public void Dispose() { Console.SetOut(console); }
+	/// <summary>No script may have failed meanwhile.</summary>
+	public void Dispose() {
+		Console.SetOut(console);
+		Assert.DoesNotContain("error: ", output.ToString());
+	}
 
 	public static GameObject Find(string name) { return Engine.SceneObjects().First(g => g.name == name); }
 	public static GameManager Game { get { return GameManager.instance; } }

@@ -11,6 +11,7 @@ public class StartTests
 			Assert.Contains("panels: ChooseRide", screen);
 			Assert.Contains("label Car0/Stars: 0/30", screen);
 			Assert.Null(GameObject.Find("Splash"));
+			Assert.Contains("[analytics] started", player.Printed);
 			Assert.True(Player.Game.GetComponent<AudioSource>().isPlaying);
 			player.Do("back");
 			Assert.True(Engine.quit);
@@ -21,7 +22,7 @@ public class StartTests
 	public void ASecondStartSeesTheFirstOnesProgress() {
 		string prefs;
 		using (var first = new Player()) {
-			first.Do("tap Car0", "tap Settings", "tap Tilt");
+			first.Do("tap Car0", "tap Tilt");
 			Player.Game.UnlockLevel(5);
 			prefs = first.prefs;
 		}
