@@ -533,6 +533,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 		
 		
 		if(flying){
+			// The joystick above steers choppers and planes; the wheel, tilt and buttons are the cars'.
 		} else if(wheelSteering){
 			if(InSteeringRange(relativePosition))
 			{
