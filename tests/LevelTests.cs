@@ -66,6 +66,7 @@ public class LevelTests
 			Assert.Contains("label TargetTime: 00:40", screen);
 			Assert.Contains("sprite SummaryStar3", screen);
 			Assert.Contains("[ad] LevelAds plays", screen);
+			Assert.False(Timer.instance.enabled);
 			Assert.Equal("1|1|1|0|0|0|0|0|0|0|0", PlayerPrefs.GetString("LevelsUnlockedCar0"));
 			Assert.Equal("0|3|0|0|0|0|0|0|0|0|0", PlayerPrefs.GetString("LevelStarsCar0"));
 			Assert.Contains("label Level: LEVEL 02", player.Do("tap SummaryNext", "look"));
