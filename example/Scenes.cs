@@ -70,9 +70,9 @@ public static class Scenes
 		GameObject steering = Obj("TouchSteering");
 		TouchSteering touch = Add<TouchSteering>(steering);
 		touch.guiCamera = guiCamera;
-		touch.gasBrakePrefab = Hud("GasBrake", new[] { "GasPedal", "gasPedal", "-0.08", "BrakePedal", "breakPedal", "-0.22" });
-		touch.steeringWheelPrefab = Hud("SteeringWheel", null);
-		touch.steeringButtonsPrefab = Hud("SteeringButtons", new[] { "TurnLeft", "turnLeft", "0.08", "TurnRight", "turnRight", "0.22" });
+		touch.gasBrakePrefab = Hud("GasBrake", Tuple.Create("GasPedal", "gasPedal", -0.08f), Tuple.Create("BrakePedal", "breakPedal", -0.22f));
+		touch.steeringWheelPrefab = Hud("SteeringWheel");
+		touch.steeringButtonsPrefab = Hud("SteeringButtons", Tuple.Create("TurnLeft", "turnLeft", 0.08f), Tuple.Create("TurnRight", "turnRight", 0.22f));
 
 		GameObject vm = Obj("VehicleManager");
 		VehicleManager vehicles = Add<VehicleManager>(vm);
@@ -268,16 +268,13 @@ public static class Scenes
 
 	// ---------------------------------------------------------------- HUD
 
-	/// <summary>A HUD prefab whose children (name, tag, x offset triples) are screen-aligned buttons.</summary>
-	static GameObject Hud(string name, string[] children) {
+	/// <summary>A HUD prefab whose children (name, tag, x offset) are screen-aligned buttons; with none, the root is the wheel.</summary>
+	static GameObject Hud(string name, params Tuple<string, string, float>[] children) {
 		GameObject root = Engine.MakePrefab(Obj(name));
-		if (children == null) {
-			HudElement(root, "", 0.2f, 0.3f, 0.1f);
-			return root;
-		}
-		for (int i = 0; i < children.Length; i += 3) {
-			GameObject child = Obj(children[i], root.transform);
-			HudElement(child, children[i + 1], float.Parse(children[i + 2], System.Globalization.CultureInfo.InvariantCulture), 0.15f, 0.06f);
+		if (children.Length == 0) HudElement(root, "", 0.2f, 0.3f, 0.1f);
+		for (int i = 0; i < children.Length; i++) {
+			GameObject child = Obj(children[i].Item1, root.transform);
+			HudElement(child, children[i].Item2, children[i].Item3, 0.15f, 0.06f);
 			if (name == "SteeringButtons")
 				Add<TurnButtons>(child).turnDirection = i == 0 ? TurnButtons.TurnDirections.left : TurnButtons.TurnDirections.right;
 		}

@@ -398,9 +398,9 @@ namespace UnityEngine
 			return SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Behaviour>())
 				.Where(b => b.awoken && b._enabled).ToList();
 		}
-		static void Each(string method, bool needStarted = true) {
+		static void Each(string method) {
 			foreach (Behaviour b in Live())
-				if (!b.destroyed && b.isActiveAndEnabled && (b.started || !needStarted)) Call(b, method);
+				if (!b.destroyed && b.isActiveAndEnabled && b.started) Call(b, method);
 		}
 		static void Starts() {
 			foreach (Behaviour b in Live())
@@ -610,8 +610,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { Set(key, value.Replace("\n", " ")); }
 		public static int GetInt(string key, int defaultValue = 0) { int v; return int.TryParse(Get(key), out v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Get(key) ?? defaultValue; }
-		/// <summary>Forgets the loaded values so that the file is read again, as at a new start.</summary>
-		public static void Reload() { values = null; }
 	}
 
 	public static class Resources { public static void UnloadUnusedAssets() { } }
