@@ -40,6 +40,10 @@ public class CamSmoothFollow : MonoBehaviour {
 		GameManager.OnGameStart += OnGameStart;
 	}
 
+	void OnDestroy() {
+		GameManager.OnGameStart -= OnGameStart;
+	}
+
 	void OnGameStart() {
 		ResetCameraPosition();
 	}

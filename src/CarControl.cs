@@ -601,7 +601,7 @@ public class CarControl : BaseVehicle
 		if (collision.gameObject.layer == TagManager.obstacleLayer && !godMode)
 		{
 			// Only obstacle-layer objects tagged Grass end the run on contact stay; dead is set
-			// first so it fires once.
+			// first so it fires once, and cleared again in baby mode, which shows no continue.
 			if(collision.transform.tag == "Grass" && !dead)
 			{
 				dead = true;
@@ -632,6 +632,8 @@ public class CarControl : BaseVehicle
 
 					if(GameManager.instance.selectedMode != GameManager.GameModes.baby)
 						GameManager.instance.ShowContinue (false);
+					else
+						dead = false;
 				}
 			}
 		}
@@ -651,7 +653,7 @@ public class CarControl : BaseVehicle
 			GameManager.instance.ShowContinue (false);
 		}
 
-		else if (other.tag == "QuickSand")
+		else if (other.tag == "QuickSand" && mudParticle)
 		{
 			mudParticle.SetActive (true);
 		}
@@ -685,7 +687,8 @@ public class CarControl : BaseVehicle
 		if (other.tag == "QuickSand")
 		{
 			rigidbody.drag = baseDrag;
-			mudParticle.SetActive (false);
+			if (mudParticle)
+				mudParticle.SetActive (false);
 		}
 	}
 
@@ -785,7 +788,8 @@ public class CarControl : BaseVehicle
 
 		// Teleport back.
 		SingletonBehaviour<ParkingArea>.instance.BackOneCheckpoint();
-		mudParticle.SetActive(false);
+		if (mudParticle)
+			mudParticle.SetActive(false);
 		Physics.IgnoreLayerCollision(18, 27,false);
 		// Reset touch input.
 		TouchSteering.instance.Reset();

@@ -19,6 +19,12 @@ public class CarMain : SingletonBehaviour<CarMain>
 		enabled = false;
 	}
 
+	void OnDestroy()
+	{
+		GameManager.OnGameStart -= OnGameStart;
+		GameManager.OnGameEnd -= OnGameEnd;
+	}
+
 	void OnGameStart()
 	{
 		m_Car = SingletonBehaviour<VehicleManager>.instance.currentVehicle.GetComponent<CarControl> ();

@@ -139,9 +139,10 @@ public class ChopperControl : BaseVehicle
         // Respawns respawnOffset units behind the checkpoint it steps back to, facing the
         // checkpoint's forward.
         SingletonBehaviour<ParkingArea>.instance.BackOneCheckpoint();
-        rigidbody.MovePosition(SingletonBehaviour<ParkingArea>.instance.CurrentCheckpoint().position - SingletonBehaviour<ParkingArea>.instance.CurrentCheckpoint().forward * respawnOffset);
+        Vector3 respawnPosition = SingletonBehaviour<ParkingArea>.instance.CurrentCheckpoint().position - SingletonBehaviour<ParkingArea>.instance.CurrentCheckpoint().forward * respawnOffset;
+        rigidbody.MovePosition(respawnPosition);
         // MovePosition applies on the next physics step, so the transform is also set directly.
-        transform.position = rigidbody.position;
+        transform.position = respawnPosition;
 
         transform.forward = SingletonBehaviour<ParkingArea>.instance.CurrentCheckpoint().forward;
 

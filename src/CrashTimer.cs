@@ -30,7 +30,7 @@ public class CrashTimer : MonoBehaviour
         if (stop) return;
         // Shows one child per second. Example: with 3 children, child 1 is shown between 1 s and 2
         // s. After childCount seconds the game ends as a loss.
-        if (RemainTimer <= transform.childCount)
+        if (RemainTimer < transform.childCount)
         {
             foreach (Transform child in transform)
             {

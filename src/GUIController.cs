@@ -214,6 +214,11 @@ public class GUIController : SingletonBehaviour<GUIController> {
 	private VoidDelegate backAction;
 
 	/// <summary>
+	/// The back action of the menu that the shop or the settings were opened from.
+	/// </summary>
+	private VoidDelegate menuBackAction;
+
+	/// <summary>
 	/// The levels.
 	/// </summary>
 	private List<Level> levels = new List<Level>();
@@ -456,6 +461,7 @@ public class GUIController : SingletonBehaviour<GUIController> {
 		panelShop.SetActive(true);
 		AnimatePanel(panelShop);
 
+		menuBackAction = backAction;
 		backAction = LeaveShop;
 	}
 
@@ -468,6 +474,7 @@ public class GUIController : SingletonBehaviour<GUIController> {
 		panelShop.SetActive(false);
 		currentMenu.SetActive(true);
 		AnimatePanel(currentMenu);
+		backAction = menuBackAction;
 	}
 	
 	/// <summary>
@@ -478,6 +485,7 @@ public class GUIController : SingletonBehaviour<GUIController> {
 		panelSettings.SetActive(true);
 		AnimatePanel(panelSettings);
 
+		menuBackAction = backAction;
 		backAction = LeaveSettings;
 
 	}
@@ -489,6 +497,7 @@ public class GUIController : SingletonBehaviour<GUIController> {
 		DisableAll();
 		currentMenu.SetActive(true);
 		AnimatePanel(currentMenu);
+		backAction = menuBackAction;
 	}
 
 	/// <summary>

@@ -51,7 +51,7 @@ public class GUIPositionController : MonoBehaviour {
 			transform.position=cameraPosition;
 			// Looks away from the camera so the controller's forward matches the camera's forward
 			// and its up matches the camera's up.
-			transform.LookAt(transform.position-guiCamera.transform.forward,guiCamera.transform.up);
+			transform.LookAt(transform.position+guiCamera.transform.forward,guiCamera.transform.up);
 			
 		}
 	}	

@@ -35,6 +35,11 @@ public class GameOverCamera : SingletonBehaviour<GameOverCamera> {
 		gameObject.SetActive(false);
 	}
 
+	void OnDestroy ()
+	{
+		GameManager.OnGameStart -= OnGameStart;
+	}
+
 	void OnGameStart ()
 	{
 		gameObject.SetActive(false);
@@ -56,6 +61,8 @@ public class GameOverCamera : SingletonBehaviour<GameOverCamera> {
 	{
 		for (int i = 0; i < 3; i++) {
 			yield return new WaitForSeconds(.5f);
+			// The photo of the last game over in this slot is freed before the new one.
+			Destroy(photos[i]);
 			photos[i] = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
 			if(i == 0)
 			{
@@ -84,6 +91,7 @@ public class GameOverCamera : SingletonBehaviour<GameOverCamera> {
 
 	void TakePhoto(int photoIdx)
 	{
+		Destroy(rt);
 		rt = new RenderTexture(Screen.width, Screen.height, 24);
 		camera.targetTexture = rt;	
 	    RenderTexture.active = rt;

@@ -11,18 +11,20 @@ public static class GnatMisc {
 		int rand2;
 		// Loops until the value differs. With maxValue 1 and excluding 0, it never ends.
 		do {
-			rand2 = random.Next(maxValue);
+			rand2 = rand.Next(maxValue);
 		} while(rand2 == excluding);
 		return rand2;
 	}
 
 	// Like _random.Next(), but never returns specific values (excluding).
 	public static int NextExcluding(this System.Random rand, int maxValue, IEnumerable<int> excluding) {
-		// Draws from the range shrunk by the excluded count, then steps past excluded values. With
-		// maxValue 5 and excluding {1,2}, a draw of 1 becomes 3.
-		int rand2 = random.Next(maxValue - excluding.Count());
-		while(excluding.Contains(rand2))
-			++rand2;
+		// Draws from the range shrunk by the excluded count, then steps past each excluded value
+		// at or below it, lowest first. With maxValue 5 and excluding {1,2}, draws of 0, 1 and 2
+		// become 0, 3 and 4.
+		int rand2 = rand.Next(maxValue - excluding.Count());
+		foreach(int excluded in excluding.OrderBy(e => e))
+			if(excluded <= rand2)
+				++rand2;
 		return rand2;
 	}
 
@@ -31,9 +33,8 @@ public static class GnatMisc {
 	public static IEnumerable<T> RandomPermutation<T>(IEnumerable<T> sequence) {
 		T[] retArray = sequence.ToArray();
 		for (int i = 0; i < retArray.Length - 1; i += 1) {
-			// Swapping only with strictly later slots moves every element away from its starting
-			// position.
-			int swapIndex = random.Next(i + 1, retArray.Length);
+			// Swapping with this or a later slot makes every order equally likely.
+			int swapIndex = random.Next(i, retArray.Length);
 			T temp = retArray[i];
 			retArray[i] = retArray[swapIndex];
 			retArray[swapIndex] = temp;

@@ -175,7 +175,7 @@ public class IntersectionsController : SingletonBehaviour<IntersectionsControlle
 		{
 			Debug.LogWarning("Wrong setup:  from: " + current.transform.name  + " to: " + nextIntersection.transform.name);
 		}
-		if(setup.bend) 
+		else if(setup.bend) 
 		{
 			OnBend(setup.bendId, setup.bendStart);
 		}

@@ -25,6 +25,12 @@ public class Map : MonoBehaviour
 		base.enabled = false;
 	}
 
+	private void OnDestroy ()
+	{
+		GameManager.OnGameStart -= new Action (this.OnGameStart);
+		GameManager.OnGameEnd -= new Action<bool> (this.OnGameEnd);
+	}
+
 	private void OnGameStart ()
 	{
 		base.enabled = true;

@@ -79,6 +79,11 @@ public class ParkingArea : SingletonBehaviour<ParkingArea> {
 		//init
 		enabled = false;
 	}
+
+	void OnDestroy(){
+		GameManager.OnGameStart -= OnGameStart;
+		GameManager.OnGameEnd -= OnGameEnd;
+	}
 	
 	void OnGameStart(){
 		canPark = false;
@@ -156,6 +161,7 @@ public class ParkingArea : SingletonBehaviour<ParkingArea> {
 			checkpoints[checkpointIdx].gameObject.SetActive(true);
 		}else{
 			checkpoints[checkpointIdx].gameObject.SetActive(false);
+			minimap.HideCheckpoint(checkpointIdx);
 			// Clamped at 0, so stepping back from the first checkpoint stays on it.
 			checkpointIdx = Mathf.Clamp(checkpointIdx - 1, 0, checkpoints.Count);
 			checkpoints[checkpointIdx].gameObject.SetActive(true);
@@ -164,6 +170,7 @@ public class ParkingArea : SingletonBehaviour<ParkingArea> {
 		canPark = false;
 		targetGroup.projector.SetActive(false);
 		checkpoints[checkpointIdx].Find("Idle").gameObject.SetActive(true);
+		minimap.ShowCheckpoint(checkpointIdx);
 		minimap.HideParkingArea();
 		checkPointsCount = checkpointIdx;
 	}

@@ -144,6 +144,8 @@ public class PlaneControl : BaseVehicle
 	        if (maxRangeBlocker != null && Vector3.Distance(transform.position, maxRangeBlocker.mapCenterOffset) > maxRangeBlocker.maxRange)
 			{
 				fuel = Mathf.Clamp01(fuel - Time.deltaTime * .07f);
+				// The timer drains with it, or the next frame's fuel would undo the penalty.
+				currentFuelTime -= Time.deltaTime * .07f * fuelTime;
 			}
 			if(fuel < 0.2f)
 			{
@@ -178,7 +180,7 @@ public class PlaneControl : BaseVehicle
 		{
 			desiredThrotle = Mathf.Clamp(desiredThrotle, (((minThrotle + maxThrotle) / 2 - minThrotle) + ((minThrotle + maxThrotle) / 2)) * 0.4f, float.PositiveInfinity);
 		}
-		throtle = Mathf.Lerp(throtle, desiredThrotle, Time.deltaTime * 0.5f * (lastThrotle < throtle ? acceleration : 1));
+		throtle = Mathf.Lerp(throtle, desiredThrotle, Time.deltaTime * 0.5f * (lastThrotle < desiredThrotle ? acceleration : 1));
 
         // This runs after the lerp, so an empty tank holds throttle at zero every frame.
         if(fuelRunOut == true)
@@ -481,11 +483,12 @@ public class PlaneControl : BaseVehicle
 		// its forward.
 		SingletonBehaviour<ParkingArea>.instance.BackOneCheckpoint();
 
-		rigidbody.MovePosition(SingletonBehaviour<ParkingArea>.instance.CurrentCheckpoint().position - SingletonBehaviour<ParkingArea>.instance.CurrentCheckpoint().forward * respawnOffset);
+		Vector3 respawnPosition = SingletonBehaviour<ParkingArea>.instance.CurrentCheckpoint().position - SingletonBehaviour<ParkingArea>.instance.CurrentCheckpoint().forward * respawnOffset;
+		rigidbody.MovePosition(respawnPosition);
         
-		// MovePosition applies on the next physics step, so the transform is synced now for the
+		// MovePosition applies on the next physics step, so the transform is set now for the
 		// heading point and camera reset below.
-		transform.position = rigidbody.position;
+		transform.position = respawnPosition;
 		transform.forward = SingletonBehaviour<ParkingArea>.instance.CurrentCheckpoint().forward;
 
 		// The steering target is rebuilt here, so the plane does not turn toward its pre-crash

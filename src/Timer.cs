@@ -45,6 +45,12 @@ public class Timer : SingletonBehaviour<Timer>
 		this.Reset ();
 	}
 
+	private void OnDestroy ()
+	{
+		GameManager.OnGameStart -= new Action (this.Reset);
+		GameManager.OnGameEnd -= new Action<bool> (this.OnGameEnd);
+	}
+
 	private void Start ()
 	{
 		this.guiTime = 0f;

@@ -182,6 +182,16 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 		everythingSet = true;
 	}
 	
+	void OnDestroy()
+	{
+		GameManager.OnGameStart -= Enable;
+		GameManager.OnGameStart -= Reset;
+		GameManager.OnResume -= Enable;
+		GameManager.OnResumeFromContinue -= Reset;
+		GameManager.OnResumeFromContinue -= Enable;
+		GameManager.OnGameEnd -= Disable;
+	}
+	
 	
 	void Enable()
 	{
@@ -289,7 +299,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 	
 	public void ChangeToTiltSteering(){
 		steeringButtonsGO.SetActive(false);
-		steeringWheelGO.gameObject.SetActive(true);
+		steeringWheelGO.gameObject.SetActive(false);
 		
 		UpdateGasBrakeButtons();
 	}
@@ -435,14 +445,17 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 					// Pressing one pedal zeroes the other's ease-in, so switching pedals starts
 					// again from 0.
 					lastBrakeValue = 0.0f;
-					// A pedal touch never also grabs the wheel.
-					continue;
+					// A pedal touch never also grabs the wheel; the steering finger, slid onto
+					// the pedal, still goes on below so that its lift is seen.
+					if(touch.fingerId != activeTouch)
+						continue;
 				}else if(hit.transform.tag == "breakPedal"){
 					breakValue = Mathf.Lerp(lastBrakeValue,1.0f,Time.deltaTime * (2 + (GameManager.instance.settings.sensitivity / 2)));
 					lastBrakeValue = breakValue;
 					motorValue = Mathf.Clamp(motorValue - Time.deltaTime, -1.0f, 1.0f);
 					lastGasValue = 0.0f;
-					continue;
+					if(touch.fingerId != activeTouch)
+						continue;
 				}else if(buttonSteering){
 					if(hit.transform.tag == "turnLeft"){
 						steering = true;
@@ -494,14 +507,22 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 						startPosition = touch.position;
 						startPosition.x = startPosition.x / guiCamera.pixelWidth;
 						startPosition.y = startPosition.y / guiCamera.pixelHeight;
+						// Mirrored and centred as the steering below does for the left-handed
+						// layout, so the grab starts where the finger is.
+						if(!rightHanded)
+						{
+							startPosition.x = 1.0f - startPosition.x;
+						}
+						calculationCenter = wheelCenter;
+						calculationCenter.x = Mathf.Abs(wheelCenter.x);
 						
 						relativePosition = startPosition;
 						lastRelativePosition = relativePosition;
 						
-						lastPosition = relativePosition - wheelCenter;
+						lastPosition = relativePosition - calculationCenter;
 						// Both vectors are the same here, so the cross product is zero and
 						// direction starts at 0.
-						direction = (int)AngleDir(lastPosition, relativePosition - wheelCenter, Vector3.forward);
+						direction = (int)AngleDir(lastPosition, relativePosition - calculationCenter, Vector3.forward);
 					}
 				}
 				
@@ -531,6 +552,10 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 		
 		
 		
+		
+		// A pedal not held this frame eases in from 0 again when it is next pressed.
+		if(gasValue == 0) lastGasValue = 0.0f;
+		if(breakValue == 0) lastBrakeValue = 0.0f;
 		
 		if(flying){
 			// The joystick above steers choppers and planes; the wheel, tilt and buttons are the cars'.

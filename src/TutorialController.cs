@@ -13,6 +13,10 @@ public class TutorialController : MonoBehaviour {
     GameManager.OnGameStart += StartTutorial;
   }
 
+  void OnDestroy() {
+    GameManager.OnGameStart -= StartTutorial;
+  }
+
   void StartTutorial() {
     if (GameManager.instance.currentLevel != 0) {
       return;

@@ -34,6 +34,10 @@ public class VehicleManager : SingletonBehaviour<VehicleManager> {
 		}
 	}
 
+	void OnDestroy(){
+		GameManager.OnGameEnd -= OnGameEnd;
+	}
+
 	public void StartGame() {
 		spawnPoint = GameObject.FindGameObjectWithTag(TagManager.spawnArea).transform;
 		if(currentVehicle != null){

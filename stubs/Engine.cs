@@ -326,8 +326,10 @@ namespace UnityEngine
 			if (!now) { toDestroy.Add(obj); return; }
 			GameObject go = obj as GameObject;
 			if (go == null) {
-				Component c = (Component)obj;
+				Component c = obj as Component;
+				if (c == null) { obj.destroyed = true; return; }
 				if (c is Behaviour && ((Behaviour)c).isActiveAndEnabled && ((Behaviour)c).awoken) Call((Behaviour)c, "OnDisable");
+				if (c is Behaviour && ((Behaviour)c).awoken) Call(c, "OnDestroy");
 				c.destroyed = true;
 				c.go.components.Remove(c);
 				return;
@@ -338,6 +340,7 @@ namespace UnityEngine
 					foreach (Behaviour b in g.components.OfType<Behaviour>().ToList())
 						if (b.awoken && b._enabled) Call(b, "OnDisable");
 			}
+			foreach (Behaviour b in all.SelectMany(g => g.components.OfType<Behaviour>()).Where(b => b.awoken).ToList()) Call(b, "OnDestroy");
 			if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 			foreach (GameObject g in all) {
 				g.destroyed = true;

@@ -56,14 +56,14 @@ namespace UnityEngine
 	}
 	public class MeshFilter : Component { public Mesh mesh; }
 	public enum TextureFormat { RGB24 }
-	public class Texture2D
+	public class Texture2D : Object
 	{
 		public int width, height;
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void Apply() { }
 	}
-	public class RenderTexture
+	public class RenderTexture : Object
 	{
 		public static RenderTexture active;
 		public RenderTexture(int width, int height, int depth) { }

@@ -50,6 +50,8 @@ public class CrashTests
 	public void AFlippedCarIsPutBackUprightAtTheCheckpoint() {
 		using (var player = new Player()) {
 			player.Level();
+			// A car may have no mud particle.
+			Car.mudParticle = null;
 			Car.transform.rotation = Quaternion.Euler(0, 0, 90);
 			player.Do("wait 0.05");
 			Assert.True(Car.crashSound.isPlaying);
@@ -71,6 +73,11 @@ public class CrashTests
 			player.Do("wait 0.3");
 			Assert.False(Car.dead);
 			Assert.Equal(Vector3.zero, Car.transform.position);
+			// Baby mode shows no continue, so the car must not be left dead.
+			Player.Game.UnlockMode(GameManager.GameModes.baby);
+			player.Do("tap Pause", "tap PauseLevels", "tap ModeBaby", "tap Level01", "wait 2.2");
+			Car.SendMessage("OnCollisionStay", new Collision { collider = grass });
+			Assert.False(Car.dead);
 		}
 	}
 

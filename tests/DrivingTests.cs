@@ -22,6 +22,18 @@ public class DrivingTests
 	}
 
 	[Fact]
+	public void TheWheelLetsGoOfAFingerLiftedOnAPedalAndALeftHandedGrabDoesNotTurnIt() {
+		using (var player = new Player()) {
+			player.Level().Do("touch 3 0.2 0.45", "touch 3 GasPedal", "lift 3", "touch 4 0.2 0.45", "touch 4 0.28 0.42", "touch 4 0.32 0.35");
+			Assert.True(TouchSteering.instance.steerValue > 0);
+			player.Do("lift 4", "tap Pause", "tap PauseSettings", "tap LeftHand", "tap SettingsBack", "tap Resume", "wait 2");
+			Assert.Equal(0, TouchSteering.instance.steerValue);
+			player.Do("touch 5 0.8 0.4", "wait 0.5");
+			Assert.Equal(0, TouchSteering.instance.steerValue);
+		}
+	}
+
+	[Fact]
 	public void ButtonsAndTiltSteerAndTheWheelComesBack() {
 		using (var player = new Player()) {
 			player.Do("tap Settings", "tap Buttons", "tap SettingsBack");

@@ -56,6 +56,11 @@ public class FlyingTests
 			player.Do("touch 1 BrakePedal", "wait 3", "lift 1");
 			Assert.Equal(-1, TouchSteering.instance.motorValue);
 			Assert.True(plane.throtle < 20);
+			plane.transform.position = new Vector3(0, plane.transform.position.y, 400);
+			float fuel = plane.fuel;
+			player.Do("wait 1");
+			// Past the range it drains 0.07 a second more than its 60 s of fuel.
+			Assert.InRange(fuel - plane.fuel, 0.08f, 0.1f);
 			Take(player, 150, 300, 450);
 			Assert.Contains("label Mission: MISSION 1", player.Do("look"));
 		}

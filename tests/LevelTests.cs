@@ -70,6 +70,12 @@ public class LevelTests
 			Assert.Equal("1|1|1|0|0|0|0|0|0|0|0", PlayerPrefs.GetString("LevelsUnlockedCar0"));
 			Assert.Equal("0|3|0|0|0|0|0|0|0|0|0", PlayerPrefs.GetString("LevelStarsCar0"));
 			Assert.Contains("label Level: LEVEL 02", player.Do("tap SummaryNext", "look"));
+			Texture2D photo = Player.Gui.summaryPhotos[0].material.mainTexture;
+			RenderTexture target = Player.Game.gameOverCamera.camera.targetTexture;
+			player.Do("tap Pause", "tap PauseRetry");
+			Player.Game.GameOver(true);
+			player.Do("wait 3");
+			Assert.True(photo == null && target == null);
 		}
 	}
 

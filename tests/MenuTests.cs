@@ -42,6 +42,10 @@ public class MenuTests
 			player.Level().Do("tap Pause", "tap PauseSettings", "tap LeftHand", "tap SettingsBack", "tap Resume");
 			Assert.Contains("hud GasPedal at 0.08", player.Do("wait 0.2", "look"));
 			Assert.False(PlayerPrefsX.GetBool("RightHanded", true));
+			GUIPositionController controller = new GameObject("Controller").AddComponent<GUIPositionController>();
+			controller.guiCamera = TouchSteering.instance.guiCamera;
+			player.Do("wait 0.1");
+			Assert.InRange(Vector3.Angle(controller.guiCamera.transform.forward, controller.transform.forward), 0, 1);
 		}
 	}
 
@@ -56,6 +60,7 @@ public class MenuTests
 			Assert.Contains("label Page: Help page 3", player.Do("tap HelpPrevious", "tap HelpPrevious", "look"));
 			Assert.Contains("panels: Pause", player.Do("back", "look"));
 			Assert.Contains("panels: Game", player.Do("back", "look"));
+			Assert.Contains("panels: Game", player.Do("back", "tap PauseSettings", "back", "back", "look"));
 			Assert.Equal(1, Time.timeScale);
 			player.Do("wait 3");
 			Assert.Contains("label Time: 00:00", player.Do("tap Pause", "tap PauseRetry", "look"));

@@ -42,6 +42,9 @@ public class RoadTests
 			Assert.Empty(bends);
 			Assert.Same(a, roads.NextRandomIntersection(c, b, (id, start) => bends.Add(id + " " + start)));
 			Assert.Equal(new[] { "1 True" }, bends);
+			Intersection d = Crossing("D", 60, 60);
+			c.setup.Add(new IntersectionSetup { direction = IntersectionSetup.IntersectionDirections.right, intersection = d });
+			Assert.Same(d, roads.NextRandomIntersection(b, c, (id, start) => bends.Add(id + " " + start)));
 
 			Transform player = new GameObject("Player").transform;
 			player.position = new Vector3(0, 0, -3);
@@ -67,15 +70,17 @@ public class RoadTests
 		Assert.Equal(4.5f, GnatMisc.mod(-0.5f, 5f));
 		Assert.Equal(2, GnatMisc.mod(7, 5));
 		System.Random random = new System.Random();
-		for (int i = 0; i < 50; i++) {
+		var picks = new HashSet<int>();
+		var orders = new HashSet<string>();
+		for (int i = 0; i < 300; i++) {
 			Assert.NotEqual(1, random.NextExcluding(3, 1));
-			int pick = random.NextExcluding(5, new[] { 1, 2 });
-			Assert.InRange(pick, 0, 4);
-			Assert.DoesNotContain(pick, new[] { 1, 2 });
-			int[] shuffled = GnatMisc.RandomPermutation(new[] { 0, 1, 2, 3 }).ToArray();
-			Assert.Equal(new[] { 0, 1, 2, 3 }, shuffled.OrderBy(x => x));
-			Assert.All(Enumerable.Range(0, 4), k => Assert.NotEqual(k, shuffled[k]));
+			picks.Add(random.NextExcluding(5, new[] { 1, 2 }));
+			orders.Add(string.Concat(GnatMisc.RandomPermutation(new[] { 0, 1, 2 })));
 		}
+		// Every allowed value and every order comes up.
+		Assert.Equal(new[] { 0, 3, 4 }, picks.OrderBy(x => x));
+		Assert.Equal(6, orders.Count);
+		Assert.All(orders, order => Assert.Equal("012", string.Concat(order.OrderBy(c => c))));
 		Assert.Contains(GnatMisc.RandomEnumValue<ParkingArea.ParkingAreaTypes>(), (ParkingArea.ParkingAreaTypes[])System.Enum.GetValues(typeof(ParkingArea.ParkingAreaTypes)));
 		Assert.Equal(new Vector3(1, 0, 2), new Vector3(1, 5, 2).ProjectOntoPlane(Vector3.up));
 		Assert.Equal(new Vector3(0, 5, 0), new Vector3(1, 5, 2).Project(Vector3.up));

@@ -13,6 +13,8 @@ public class StartTests
 			Assert.Null(GameObject.Find("Splash"));
 			Assert.Contains("[analytics] started", player.Printed);
 			Assert.True(Player.Game.GetComponent<AudioSource>().isPlaying);
+			player.Do("tap Settings", "back", "tap Shop", "back");
+			Assert.False(Engine.quit);
 			player.Do("back");
 			Assert.True(Engine.quit);
 		}
@@ -30,6 +32,7 @@ public class StartTests
 			Assert.Equal(1, Player.Game.levelsUnlocked[0][5]);
 			Assert.True(Player.Game.settings.tiltSteering);
 			Assert.DoesNotContain("panels: FirstSteering", second.Do("tap Car0", "look"));
+			Assert.DoesNotContain("SteeringWheel", second.Do("tap Level01", "wait 0.1", "look"));
 		}
 	}
 }
