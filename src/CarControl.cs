@@ -747,7 +747,7 @@ public class CarControl : BaseVehicle
 			engineSound.volume = Mathf.SmoothDamp (engineSound.volume, targetValue * engineVolumeMultiplier, ref engineVolumeChangeVel, 0.1f);
 			// Pitch rises with the position inside the current gear band plus a small step per
 			// gear, so it drops at each gear change like a shifting engine.
-			engineSound.pitch = Mathf.SmoothDamp (engineSound.pitch, ((float)this.gearSpeed + (0.2f * (float)this.currentGear))/((maxSpeed - minSpeed)/(float)this.numberOfGears)*0.5f + 1, ref enginePitchChangeVel, smoothTime);
+			engineSound.pitch = Mathf.SmoothDamp (engineSound.pitch, (this.gearSpeed + (0.2f * this.currentGear))/((maxSpeed - minSpeed)/this.numberOfGears)*0.5f + 1, ref enginePitchChangeVel, smoothTime);
 		}
 	}
 
@@ -757,7 +757,7 @@ public class CarControl : BaseVehicle
 		{
 			// Splits the range minSpeed..maxSpeed into numberOfGears equal bands: with -20..40 and
 			// 3 gears each band is 20, so speed 25 gives gear 2.
-			return (int)((speed - minSpeed)/((maxSpeed - minSpeed)/(float)this.numberOfGears));
+			return (int)((speed - minSpeed)/((maxSpeed - minSpeed)/this.numberOfGears));
 		}
 	}
 
@@ -767,13 +767,13 @@ public class CarControl : BaseVehicle
 		{
 			if(currentGear < this.numberOfGears)
 			{
-				return (speed - minSpeed) % ((maxSpeed - minSpeed)/(float)this.numberOfGears);
+				return (speed - minSpeed) % ((maxSpeed - minSpeed)/this.numberOfGears);
 			}
 			else
 			{
 				// Past the top band the remainder gets one extra band added so pitch keeps
 				// climbing instead of wrapping.
-				return (speed - minSpeed) % ((maxSpeed - minSpeed)/(float)this.numberOfGears) + (maxSpeed - minSpeed)/(float)this.numberOfGears;
+				return (speed - minSpeed) % ((maxSpeed - minSpeed)/this.numberOfGears) + (maxSpeed - minSpeed)/this.numberOfGears;
 			}
 		}
 	}

@@ -230,9 +230,9 @@ public class GUIController : SingletonBehaviour<GUIController> {
 
 	#region Ads
 	/// <summary>
-	/// The opt.
+	/// The options every Unity Ads call is shown with.
 	/// </summary>
-	private UnityEngine.Advertisements.ShowOptions opt;
+	private UnityEngine.Advertisements.ShowOptions showOptions;
 	/// <summary>
 	/// If it's an ad to continue the game.
 	/// </summary>
@@ -290,8 +290,8 @@ public class GUIController : SingletonBehaviour<GUIController> {
 
 			// One ShowOptions is reused for every Unity Ads call, so UnityAdsCallback is attached
 			// exactly once.
-			opt = new UnityEngine.Advertisements.ShowOptions();
-			opt.resultCallback += UnityAdsCallback;
+			showOptions = new UnityEngine.Advertisements.ShowOptions();
+			showOptions.resultCallback += UnityAdsCallback;
 		} else {
 			// DestroyImmediate removes the duplicate within this frame, before its Start can run
 			// and touch the panels.
@@ -1166,7 +1166,7 @@ public class GUIController : SingletonBehaviour<GUIController> {
 			// Level and protection rewards prefer Unity Ads when supported; cars always use
 			// Supersonic.
 			if(UnityEngine.Advertisements.Advertisement.isSupported)
-				UnityEngine.Advertisements.Advertisement.Show("rewardedVideoZone", opt);
+				UnityEngine.Advertisements.Advertisement.Show("rewardedVideoZone", showOptions);
 			else
 				Supersonic.showRewardedVideo();
 			break;

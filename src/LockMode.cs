@@ -13,11 +13,11 @@ public class LockMode : MonoBehaviour
 	{
 		// The sprite is fetched and the unlock state checked every frame, so the icon follows
 		// unlocks without any event.
-		UISprite component = (UISprite)base.gameObject.GetComponent (typeof(UISprite));
+		UISprite sprite = (UISprite)base.gameObject.GetComponent (typeof(UISprite));
 		if (SingletonBehaviour<GameManager>.instance.IsModeUnlocked (this.mode)) {
-			component.spriteName = "Lock-OPEN";
+			sprite.spriteName = "Lock-OPEN";
 		} else {
-			component.spriteName = "Lock";
+			sprite.spriteName = "Lock";
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,8 +17,8 @@ public class Map : MonoBehaviour
 
 	private void Awake ()
 	{
-		GameManager.OnGameStart += new Action (this.OnGameStart);
-		GameManager.OnGameEnd += new Action<bool> (this.OnGameEnd);
+		GameManager.OnGameStart += this.OnGameStart;
+		GameManager.OnGameEnd += this.OnGameEnd;
 		// Stays disabled until a game starts, so LateUpdate never reads the current vehicle before
 		// one is in play.
 		base.enabled = false;
@@ -27,8 +26,8 @@ public class Map : MonoBehaviour
 
 	private void OnDestroy ()
 	{
-		GameManager.OnGameStart -= new Action (this.OnGameStart);
-		GameManager.OnGameEnd -= new Action<bool> (this.OnGameEnd);
+		GameManager.OnGameStart -= this.OnGameStart;
+		GameManager.OnGameEnd -= this.OnGameEnd;
 	}
 
 	private void OnGameStart ()
@@ -39,24 +38,19 @@ public class Map : MonoBehaviour
 	public void SetCheckpoints (List<Transform> availableCheckpoints)
 	{
 		// Earlier markers are destroyed first so repeated calls never pile up duplicates.
-		using (List<GameObject>.Enumerator enumerator = this.checkpoints.GetEnumerator()) {
-			while (enumerator.MoveNext()) {
-				UnityEngine.Object.Destroy (enumerator.Current);
-			}
+		foreach (GameObject marker in this.checkpoints) {
+			UnityEngine.Object.Destroy (marker);
 		}
 		this.checkpoints.Clear ();
-		using (List<Transform>.Enumerator enumerator2 = availableCheckpoints.GetEnumerator()) {
-			while (enumerator2.MoveNext()) {
-				Transform current = enumerator2.Current;
-				GameObject gameObject = UnityEngine.Object.Instantiate (this.checkpointPrefab, Vector3.zero, Quaternion.Euler (90f, 0f, 0f)) as GameObject;
-				gameObject.transform.parent = base.gameObject.transform;
-				float yModifier = 35f;
-				// World position is used as a local position, so the map root is assumed to share
-				// world axes and scale; 35 raises markers above the ground plane.
-				gameObject.transform.localPosition = current.position + (new Vector3 (0f, yModifier, 0f));
-				this.checkpoints.Add (gameObject);
-				gameObject.SetActive (false);
-			}
+		foreach (Transform checkpoint in availableCheckpoints) {
+			GameObject marker = UnityEngine.Object.Instantiate (this.checkpointPrefab, Vector3.zero, Quaternion.Euler (90f, 0f, 0f)) as GameObject;
+			marker.transform.parent = base.gameObject.transform;
+			float yModifier = 35f;
+			// World position is used as a local position, so the map root is assumed to share
+			// world axes and scale; 35 raises markers above the ground plane.
+			marker.transform.localPosition = checkpoint.position + (new Vector3 (0f, yModifier, 0f));
+			this.checkpoints.Add (marker);
+			marker.SetActive (false);
 		}
 		// Only the first checkpoint starts visible; an empty list throws here.
 		this.checkpoints [0].SetActive (true);

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class Timer : SingletonBehaviour<Timer>
@@ -39,16 +38,16 @@ public class Timer : SingletonBehaviour<Timer>
 	{
 		// Reset runs at every game start and once here, so stars and time are restored before the
 		// first frame.
-		GameManager.OnGameStart += new Action (this.Reset);
-		GameManager.OnGameEnd += new Action<bool> (this.OnGameEnd);
+		GameManager.OnGameStart += this.Reset;
+		GameManager.OnGameEnd += this.OnGameEnd;
 		SingletonBehaviour<GUIController>.instance.timer = this;
 		this.Reset ();
 	}
 
 	private void OnDestroy ()
 	{
-		GameManager.OnGameStart -= new Action (this.Reset);
-		GameManager.OnGameEnd -= new Action<bool> (this.OnGameEnd);
+		GameManager.OnGameStart -= this.Reset;
+		GameManager.OnGameEnd -= this.OnGameEnd;
 	}
 
 	private void Start ()
@@ -88,7 +87,7 @@ public class Timer : SingletonBehaviour<Timer>
 			this.star1.enabled = false;
 			this.score = 0;
 		}
-		this.timerMesh.text = string.Format ("{0:00}:{1:00}", (object)this.displayMinutes, (object)this.displaySeconds)+" SEC";
+		this.timerMesh.text = string.Format ("{0:00}:{1:00}", this.displayMinutes, this.displaySeconds)+" SEC";
 	}
 
 	private void Reset ()

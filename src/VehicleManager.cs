@@ -67,7 +67,7 @@ public class VehicleManager : SingletonBehaviour<VehicleManager> {
 		
 		//set camera and level specific
 		if(vehicleType == VehicleTypes.planes){
-			PlaneLevelSetup pl = SingletonBehaviour<GameManager>.instance.gameLevels[(int)SingletonBehaviour<GameManager>.instance.currentLevel].GetComponent<PlaneLevelSetup>();
+			PlaneLevelSetup pl = SingletonBehaviour<GameManager>.instance.gameLevels[SingletonBehaviour<GameManager>.instance.currentLevel].GetComponent<PlaneLevelSetup>();
 			
 			if(pl != null){
 				// Assumes every plane prefab has a PlaneControl when a level setup exists.
